@@ -1,0 +1,10 @@
+<%@ Page Language="C#" %>
+<%@ Register TagPrefix="lt" Namespace="AjaxTreeView" Assembly="AjaxTreeView" %>
+<html>
+<head><title>编辑类别</title></head>
+<body>
+<form id="form1" runat="server">
+<lt:EditTreeNode ID="EditTreeNode1" runat="server" />
+</form>
+</body>
+</html>
