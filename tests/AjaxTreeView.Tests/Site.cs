@@ -1,7 +1,9 @@
 using System.Collections.Generic;
 using System.IO;
+using System.Net;
 using System.Net.Http;
 using System.Text.RegularExpressions;
+using System.Xml;
 
 namespace AjaxTreeView.Tests
 {
@@ -23,17 +25,31 @@ namespace AjaxTreeView.Tests
 
 		public static string Text(string url) => Get(url).Content.ReadAsStringAsync().Result;
 
-		/// <summary>Posts the page's form back as a browser does: its hidden and text fields, the given fields and the clicked button.</summary>
+		/// <summary>Posts the page's form back as a browser does: its hidden and text fields, its selected option, the given fields and the clicked button.</summary>
 		public static string PostBack(string url, string page, string button, params string[] fields)
 		{
 			var form = new Dictionary<string, string>();
-			foreach (Match m in Regex.Matches(page, "<input type=\"(?:hidden|text)\" name=\"([^\"]+)\" id=\"[^\"]*\" (?:value=\"([^\"]*)\")?"))
-				form[m.Groups[1].Value] = System.Net.WebUtility.HtmlDecode(m.Groups[2].Value);
-			Match sel = Regex.Match(page, "<option (?:selected=\"selected\" )?value=\"([^\"]*)\"");
-			if (sel.Success) form["parnetCata"] = sel.Groups[1].Value;
+			foreach (Match m in Regex.Matches(page, "<input [^>]*>"))
+				if (Attr(m.Value, "type") != "submit") form[Attr(m.Value, "name")] = Attr(m.Value, "value") ?? "";
+			Match option = Regex.Match(page, "<select name=\"(\\w+)\"[^>]*>\\s*<option value=\"([^\"]*)\"");
+			if (option.Success) form[option.Groups[1].Value] = option.Groups[2].Value;
 			for (int i = 0; i < fields.Length; i += 2) form[fields[i]] = fields[i + 1];
-			form[button] = Regex.Match(page, "name=\"" + button + "\" value=\"([^\"]*)\"").Groups[1].Value;
+			form[button] = Attr(Regex.Match(page, "<input [^>]*name=\"" + button + "\"[^>]*>").Value, "value");
 			return client.PostAsync(url, new FormUrlEncodedContent(form)).Result.Content.ReadAsStringAsync().Result;
+		}
+
+		static string Attr(string tag, string name)
+		{
+			Match m = Regex.Match(tag, " " + name + "=\"([^\"]*)\"");
+			return m.Success ? WebUtility.HtmlDecode(m.Groups[1].Value) : null;
+		}
+
+		/// <summary>The site's category data as the handlers and the edit page left it.</summary>
+		public static XmlDocument Data()
+		{
+			var xd = new XmlDocument();
+			xd.Load(Root + "/xml/xml/shopclass.xml");
+			return xd;
 		}
 	}
 }
