@@ -104,27 +104,27 @@ namespace AjaxTreeView
 					if(!Directory.Exists(context.Request.PhysicalApplicationPath+@"\images"))Directory.CreateDirectory(context.Request.PhysicalApplicationPath+@"\images");
 					Stream s = asm.GetManifestResourceStream("AjaxTreeView.res.img.NodeImg0.gif");
 					Bitmap bm = new Bitmap(s);
-					bm.Save(context.Request.PhysicalApplicationPath+@"\images\NodeImg0.gif");
+					bm.Save(context.Request.PhysicalApplicationPath+"images/NodeImg0.gif");
 
 					s = asm.GetManifestResourceStream("AjaxTreeView.res.img.NodeImg1.gif");
 					bm = new Bitmap(s);
-					bm.Save(context.Request.PhysicalApplicationPath+@"\images\NodeImg1.gif");
+					bm.Save(context.Request.PhysicalApplicationPath+"images/NodeImg1.gif");
 
 					s = asm.GetManifestResourceStream("AjaxTreeView.res.img.NodeImg2.gif");
 					bm = new Bitmap(s);
-					bm.Save(context.Request.PhysicalApplicationPath+@"\images\NodeImg2.gif");
+					bm.Save(context.Request.PhysicalApplicationPath+"images/NodeImg2.gif");
 
 					s = asm.GetManifestResourceStream("AjaxTreeView.res.img.NodeImg3.gif");
 					bm = new Bitmap(s);
-					bm.Save(context.Request.PhysicalApplicationPath+@"\images\NodeImg3.gif");
+					bm.Save(context.Request.PhysicalApplicationPath+"images/NodeImg3.gif");
 
 					s = asm.GetManifestResourceStream("AjaxTreeView.res.img.T.gif");
 					bm = new Bitmap(s);
-					bm.Save(context.Request.PhysicalApplicationPath+@"\images\T.gif");
+					bm.Save(context.Request.PhysicalApplicationPath+"images/T.gif");
 
 					s = asm.GetManifestResourceStream("AjaxTreeView.res.img.white.gif");
 					bm = new Bitmap(s);
-					bm.Save(context.Request.PhysicalApplicationPath+@"\images\white.gif");
+					bm.Save(context.Request.PhysicalApplicationPath+"images/white.gif");
 
 					s.Close();
 					bm.Dispose();

@@ -39,9 +39,6 @@ namespace AjaxTreeView
             string girl_xsl = url_pkey + @"\xml\xslt\shopclass.xsl";
 			string girl_xslts=url_pkey+@"\xml\xslt";
             url1 = url_pkey + @"\xml\xslt\shopclass1.xsl";
-			// The "cs=sn" choice here only affects which file the stylesheet-folder block below
-			// writes; the rendering later is picked by "mode".
-			if(context.Request.QueryString["cs"]=="sn")girl_xsl=url_pkey+@"\xml\xslt\shopclass1.xsl";
 			
 			Assembly asm    = Assembly.Load("AjaxTreeView");
 			if(!Directory.Exists(girl_path))
@@ -60,8 +57,6 @@ namespace AjaxTreeView
 			{
 				Directory.CreateDirectory(girl_xslts);
 				Stream s = asm.GetManifestResourceStream("AjaxTreeView.res.File.shopclass.xsl");
-				// When cs=sn and the folder is new, shopclass1.xsl is written to shopclass1.xsl's
-				// path, and the next block then finds that file present.
 				FileStream fs = File.Create(girl_xsl);
 				StreamWriter sw = new StreamWriter(fs,Encoding.GetEncoding("gb2312"));
 				StreamReader sr = new StreamReader(s,Encoding.GetEncoding("gb2312"));
@@ -88,26 +83,26 @@ namespace AjaxTreeView
 				if(!Directory.Exists(context.Request.PhysicalApplicationPath+@"\images"))Directory.CreateDirectory(context.Request.PhysicalApplicationPath+@"\images");
 				Stream s = asm.GetManifestResourceStream("AjaxTreeView.res.img.NodeImg0.gif");
 				Bitmap bm = new Bitmap(s);
-				bm.Save(context.Request.PhysicalApplicationPath+@"\images\NodeImg0.gif");
+				bm.Save(context.Request.PhysicalApplicationPath+"images/NodeImg0.gif");
 
 				s = asm.GetManifestResourceStream("AjaxTreeView.res.img.NodeImg1.gif");
 				bm = new Bitmap(s);
-				bm.Save(context.Request.PhysicalApplicationPath+@"\images\NodeImg1.gif");
+				bm.Save(context.Request.PhysicalApplicationPath+"images/NodeImg1.gif");
 
 				s = asm.GetManifestResourceStream("AjaxTreeView.res.img.NodeImg2.gif");
 				bm = new Bitmap(s);
-				bm.Save(context.Request.PhysicalApplicationPath+@"\images\NodeImg2.gif");
+				bm.Save(context.Request.PhysicalApplicationPath+"images/NodeImg2.gif");
 
 				s = asm.GetManifestResourceStream("AjaxTreeView.res.img.NodeImg3.gif");
 				bm = new Bitmap(s);
-				bm.Save(context.Request.PhysicalApplicationPath+@"\images\NodeImg3.gif");
+				bm.Save(context.Request.PhysicalApplicationPath+"images/NodeImg3.gif");
 
 				s = asm.GetManifestResourceStream("AjaxTreeView.res.img.T.gif");
 				bm = new Bitmap(s);
-				bm.Save(context.Request.PhysicalApplicationPath+@"\images\T.gif");
+				bm.Save(context.Request.PhysicalApplicationPath+"images/T.gif");
 				s = asm.GetManifestResourceStream("AjaxTreeView.res.img.white.gif");
 				bm = new Bitmap(s);
-				bm.Save(context.Request.PhysicalApplicationPath+@"\images\white.gif");
+				bm.Save(context.Request.PhysicalApplicationPath+"images/white.gif");
 				s.Close();
 				bm.Dispose();
 			}

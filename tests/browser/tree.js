@@ -1,12 +1,14 @@
 // Job 7 in the browser: on the admin page, a toggle loads a branch and folds it again, a title lights up
 // on hover, and the edit page's reflushmenu() reloads the tree frame.
 const assert = require('assert');
+const fs = require('fs');
 const { chromium } = require('playwright-core');
 
 (async () => {
 	const browser = await chromium.launch({ executablePath: '/usr/bin/chromium', args: ['--no-sandbox', '--disable-gpu',
 		'--disable-quic', '--no-first-run', '--disable-background-networking', '--disable-component-update', '--disable-sync'] });
 	try {
+		fs.rmSync(__dirname + '/../../src/AjaxTreeView/xml', { recursive: true, force: true });
 		const page = await browser.newPage();
 		await page.goto('http://localhost/LTTreeView/index.htm');
 		const menu = page.frame({ name: 'menu' });

@@ -89,11 +89,13 @@ namespace belrarix.ajax.treenode1
         /// </summary>        
         public void editNode(string theNode, string title, string url)
         {
-            // The replacement is rebuilt from the old attributes, so the old element's own
-            // children are not carried over.
+            // The replacement is rebuilt from the old attributes and takes over the old element's
+            // children.
             var xn = getNodeContext(theNode);
             var xdf = _xd.CreateDocumentFragment();
             var xln = MakeInNode(theNode, xn.Attributes["pnode"].Value, xn.Attributes["node"].Value, xn.Attributes["child"].Value, title, url);
+            while (xn.HasChildNodes)
+                xln.AppendChild(xn.FirstChild);
             xdf.AppendChild(xln);
             var xnp = xn.ParentNode;
             xnp.ReplaceChild(xdf.FirstChild, xn);
@@ -408,9 +410,7 @@ namespace belrarix.ajax.treenode1
                                 var kg = "";
                                 for (var i = 0; i < level; i++)
                                     kg = kg + "<img src='" + urlpath + "white.gif'/>";
-                                // This expandable-row variant omits the opening anchor that the
-                                // other branches wrap around the toggle image.
-                                showcode = kg + "<img src='" + urlpath + "T.gif'/><img src='" + urlpath + "NodeImg1.gif'onclick='changeimage(this,\"" + JsArg(cxn1.Attributes["node"].Value) + "\")' border='0'></img></a><a onmouseout='oldStyle(this)' onmouseover='changeNodestyle(this)' href='" + HtmlText(cxn1.Attributes["url"].Value) + "' target=\"main\">";
+                                showcode = kg + "<img src='" + urlpath + "T.gif'/><a href='#' ><img src='" + urlpath + "NodeImg1.gif'onclick='changeimage(this,\"" + JsArg(cxn1.Attributes["node"].Value) + "\")' border='0'></img></a><a onmouseout='oldStyle(this)' onmouseover='changeNodestyle(this)' href='" + HtmlText(cxn1.Attributes["url"].Value) + "' target=\"main\">";
                                 st.Append(showcode);
                                 st.Append(HtmlText(cxn1.Attributes["title"].Value) + "</a><br><div class='treenode' id='l_" + HtmlText(cxn1.Attributes["node"].Value) + "'></div>");
                             }
