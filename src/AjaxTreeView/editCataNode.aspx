@@ -1,7 +1,7 @@
 <%@ Page Language="C#" %>
 <%@ Register TagPrefix="lt" Namespace="AjaxTreeView" Assembly="AjaxTreeView" %>
 <html>
-<head><title>编辑类别</title></head>
+<head><meta http-equiv="Content-Type" content="text/html; charset=utf-8"><title>编辑类别</title></head>
 <body>
 <form id="form1" runat="server">
 <lt:EditTreeNode ID="EditTreeNode1" runat="server" />

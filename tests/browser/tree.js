@@ -1,5 +1,5 @@
 // Job 7 in the browser: on the admin page, a toggle loads a branch and folds it again, a title lights up
-// on hover, and the edit page's reflushmenu() reloads the tree frame.
+// on hover, and a title opens the edit page, whose update reloads the tree frame (reflushmenu()).
 const assert = require('assert');
 const fs = require('fs');
 const { chromium } = require('playwright-core');
@@ -27,11 +27,15 @@ const { chromium } = require('playwright-core');
 		assert.strictEqual(await title.getAttribute('class'), 'nodeover');
 		await page.mouse.move(600, 400);
 		assert.strictEqual(await title.getAttribute('class'), '');
-		await toggle.click();
-		await menu.locator('#l_1').getByText('笔记本').waitFor();
-		await Promise.all([menu.waitForNavigation(), page.frame({ name: 'main' }).evaluate(() => reflushmenu())]);
-		assert.strictEqual((await page.frame({ name: 'menu' }).locator('#l_1').innerHTML()).trim(), '');
-		console.log('browser: tree expands, folds, highlights and reloads');
+		await menu.getByText('手机').click();
+		const main = page.frame({ name: 'main' });
+		await main.waitForURL(/editCataNode\.aspx\?num=2$/);
+		assert.strictEqual(await main.inputValue('#cata_name'), '手机');
+		await main.fill('#cata_name', '移动电话');
+		page.once('dialog', d => d.accept());
+		await main.click('#editnode');
+		await menu.getByText('移动电话').waitFor();
+		console.log('browser: tree expands, folds, highlights, edits and reloads');
 	} finally {
 		await browser.close();
 	}
