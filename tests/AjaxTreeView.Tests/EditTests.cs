@@ -6,7 +6,7 @@ namespace AjaxTreeView.Tests
 	/// <summary>The EditTreeNode control on editCataNode.aspx, its buttons posted back as a browser does.</summary>
 	public class EditTests
 	{
-		/// <summary>Fresh data, unpacked by the tree as the admin page does, then the edit page of num.</summary>
+		/// <summary>Fresh data, unpacked by the tree as the admin page does, then the edit page at url.</summary>
 		static string Open(string url)
 		{
 			Site.Reset();
@@ -37,8 +37,8 @@ namespace AjaxTreeView.Tests
 			Assert.Equal("计算机", c.GetAttribute("title"));
 			Assert.Equal("pc.aspx", c.GetAttribute("url"));
 			Assert.Equal("1", c.GetAttribute("child"));
-			Assert.Equal(new[] { "1-1", "1-2" }, new[] { ((XmlElement)c.ChildNodes[0]).GetAttribute("node"), ((XmlElement)c.ChildNodes[1]).GetAttribute("node") });
-			Assert.NotNull(Class("1-1-1"));
+			Assert.Equal(2, c.SelectNodes("class").Count);
+			Assert.Equal("1-1", ((XmlElement)Class("1-1-1").ParentNode).GetAttribute("node"));
 		}
 
 		static string AddChild(string url, string page, string name)
@@ -49,8 +49,9 @@ namespace AjaxTreeView.Tests
 		[Fact]
 		public void AddSubcategoryTakesTheNextIdAndMarksTheParent()
 		{
+			Site.PostBack("editCataNode.aspx?num=3-1", Open("editCataNode.aspx?num=3-1"), "delnode");
 			const string url = "editCataNode.aspx?num=3";
-			Assert.Contains("alert('添加成功！'); reflushmenu();", AddChild(url, Open(url), "散文"));
+			Assert.Contains("alert('添加成功！'); reflushmenu();", AddChild(url, Site.Text(url), "散文"));
 			XmlElement c = Class("3-3");
 			Assert.Equal("3", c.GetAttribute("pnode"));
 			Assert.Equal("散文", c.GetAttribute("title"));
