@@ -39,6 +39,7 @@ namespace AjaxTreeView
 			int count = (int) s.Length;
 			byte[] buffer = new byte[count];
 			s.Read(buffer,0,count);
+			s.Close();
 			// Clearing first keeps anything already buffered out of the CSS body.
 			context.Response.ClearContent();
 			context.Response.ContentType = "text/css";
@@ -54,6 +55,7 @@ namespace AjaxTreeView
 			int count = (int) s1.Length;
 			byte[] buffer = new byte[count];
 			s1.Read(buffer,0,count);
+			s1.Close();
 			context.Response.ClearContent();
 			context.Response.ContentType = "text/javascript";
 			context.Response.BinaryWrite(buffer);

@@ -84,22 +84,27 @@ namespace AjaxTreeView
 				Stream s = asm.GetManifestResourceStream("AjaxTreeView.res.img.NodeImg0.gif");
 				Bitmap bm = new Bitmap(s);
 				bm.Save(context.Request.PhysicalApplicationPath+"images/NodeImg0.gif");
+				s.Close(); bm.Dispose();
 
 				s = asm.GetManifestResourceStream("AjaxTreeView.res.img.NodeImg1.gif");
 				bm = new Bitmap(s);
 				bm.Save(context.Request.PhysicalApplicationPath+"images/NodeImg1.gif");
+				s.Close(); bm.Dispose();
 
 				s = asm.GetManifestResourceStream("AjaxTreeView.res.img.NodeImg2.gif");
 				bm = new Bitmap(s);
 				bm.Save(context.Request.PhysicalApplicationPath+"images/NodeImg2.gif");
+				s.Close(); bm.Dispose();
 
 				s = asm.GetManifestResourceStream("AjaxTreeView.res.img.NodeImg3.gif");
 				bm = new Bitmap(s);
 				bm.Save(context.Request.PhysicalApplicationPath+"images/NodeImg3.gif");
+				s.Close(); bm.Dispose();
 
 				s = asm.GetManifestResourceStream("AjaxTreeView.res.img.T.gif");
 				bm = new Bitmap(s);
 				bm.Save(context.Request.PhysicalApplicationPath+"images/T.gif");
+				s.Close(); bm.Dispose();
 				s = asm.GetManifestResourceStream("AjaxTreeView.res.img.white.gif");
 				bm = new Bitmap(s);
 				bm.Save(context.Request.PhysicalApplicationPath+"images/white.gif");

@@ -72,7 +72,7 @@ namespace AjaxTreeView.Tests
 		}
 
 		[Fact]
-		public void AddTopLevelCategoryTakesTheNextTopLevelId()
+		public void AddTopLevelCategoryTakesTheNextTopLevelIdNotOneStillInUse()
 		{
 			const string url = "editCataNode.aspx?num=1-1";
 			string shown = Site.PostBack(url, Open(url), "add_topnode");
@@ -81,6 +81,10 @@ namespace AjaxTreeView.Tests
 			Assert.Equal("0", c.GetAttribute("pnode"));
 			Assert.Equal("家电", c.GetAttribute("title"));
 			Assert.Equal("shopclass", c.ParentNode.Name);
+			Site.PostBack("editCataNode.aspx?num=2", Site.Text("editCataNode.aspx?num=2"), "delnode");
+			Site.PostBack(url, Site.PostBack(url, Site.Text(url), "add_topnode"), "add_node_button", "nodename", "玩具", "nodeurl", "toy.aspx");
+			Assert.Equal("家电", Class("4").GetAttribute("title"));
+			Assert.Equal("玩具", Class("5").GetAttribute("title"));
 		}
 
 		[Fact]

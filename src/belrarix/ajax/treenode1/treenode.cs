@@ -44,8 +44,10 @@ namespace belrarix.ajax.treenode1
         {
             var xn = _xd.SelectSingleNode("//shopclass");
             // The new id is the top-level count plus one, e.g. with 3 top-level nodes it becomes
-            // "4"; its pnode is "0" and child "0".
-            var xln = MakeInNode("", "0", get_topItemNumber().ToString(), "0", title, url);
+            // "4", raised past any id still in use after a deletion; its pnode is "0" and child "0".
+            var number = get_topItemNumber();
+            while (hasNode(number.ToString())) number++;
+            var xln = MakeInNode("", "0", number.ToString(), "0", title, url);
             xn.AppendChild(xln);
         }
         /// <summary>
