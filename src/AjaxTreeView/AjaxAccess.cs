@@ -46,18 +46,18 @@ namespace AjaxTreeView
 			// The category data lives under the application root; every handler and the tree
 			// helper read this same file.
 			string url=url_pkey+@"\xml\xml\shopclass.xml";
-			string girl_path=url_pkey+@"\xml\xml";
-			string girl_xsl=url_pkey+@"\xml\xslt\shopclass.xsl";
-			string girl_xslts=url_pkey+@"\xml\xslt";
-			string girl_xsl1=url_pkey+@"\xml\xslt\shopclass1.xsl";
+			string xml_dir=url_pkey+@"\xml\xml";
+			string xsl_path=url_pkey+@"\xml\xslt\shopclass.xsl";
+			string xslt_dir=url_pkey+@"\xml\xslt";
+			string xsl1_path=url_pkey+@"\xml\xslt\shopclass1.xsl";
 			try
 			{
 				Assembly asm    = Assembly.Load("AjaxTreeView");
 				// The data file is written only when its whole folder is missing, so deleting just
 				// the file leaves the folder and nothing is restored.
-				if(!Directory.Exists(girl_path))
+				if(!Directory.Exists(xml_dir))
 				{
-					Directory.CreateDirectory(girl_path);
+					Directory.CreateDirectory(xml_dir);
 					Stream s = asm.GetManifestResourceStream("AjaxTreeView.res.File.shopclass.xml");
 					FileStream fs = File.Create(url);
 					StreamWriter sw = new StreamWriter(fs,Encoding.GetEncoding("gb2312"));
@@ -71,11 +71,11 @@ namespace AjaxTreeView
 				}
 				// This also writes only the first stylesheet, and only when the folder is new; the
 				// second stylesheet gets its own per-file check below.
-				if(!Directory.Exists(girl_xslts))
+				if(!Directory.Exists(xslt_dir))
 				{
-					Directory.CreateDirectory(girl_xslts);
+					Directory.CreateDirectory(xslt_dir);
 					Stream s = asm.GetManifestResourceStream("AjaxTreeView.res.File.shopclass.xsl");
-					FileStream fs = File.Create(girl_xsl);
+					FileStream fs = File.Create(xsl_path);
 					StreamWriter sw = new StreamWriter(fs,Encoding.GetEncoding("gb2312"));
 					StreamReader sr = new StreamReader(s,Encoding.GetEncoding("gb2312"));
 					sw.Write(sr.ReadToEnd());
@@ -85,11 +85,11 @@ namespace AjaxTreeView
 				}
                 // CreateDirectory does nothing when the folder already exists, so calling it here
                 // is harmless after the block above.
-                if (!File.Exists(girl_xsl1))
+                if (!File.Exists(xsl1_path))
                 {
-                    Directory.CreateDirectory(girl_xslts);
+                    Directory.CreateDirectory(xslt_dir);
                     Stream s = asm.GetManifestResourceStream("AjaxTreeView.res.File.shopclass1.xsl");
-                    FileStream fs = File.Create(girl_xsl1);
+                    FileStream fs = File.Create(xsl1_path);
                     StreamWriter sw = new StreamWriter(fs, Encoding.GetEncoding("gb2312"));
                     StreamReader sr = new StreamReader(s, Encoding.GetEncoding("gb2312"));
                     sw.Write(sr.ReadToEnd());

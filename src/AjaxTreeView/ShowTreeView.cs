@@ -34,16 +34,16 @@ namespace AjaxTreeView
 		{
 			string  url_pkey=context.Request.PhysicalApplicationPath;
 			string url="",url1="";
-			string girl_path=url_pkey+@"\xml\xml";
+			string xml_dir=url_pkey+@"\xml\xml";
             url = url_pkey + @"\xml\xml\shopclass.xml";
-            string girl_xsl = url_pkey + @"\xml\xslt\shopclass.xsl";
-			string girl_xslts=url_pkey+@"\xml\xslt";
+            string xsl_path = url_pkey + @"\xml\xslt\shopclass.xsl";
+			string xslt_dir=url_pkey+@"\xml\xslt";
             url1 = url_pkey + @"\xml\xslt\shopclass1.xsl";
 			
 			Assembly asm    = Assembly.Load("AjaxTreeView");
-			if(!Directory.Exists(girl_path))
+			if(!Directory.Exists(xml_dir))
 			{
-				Directory.CreateDirectory(girl_path);
+				Directory.CreateDirectory(xml_dir);
 				Stream s = asm.GetManifestResourceStream("AjaxTreeView.res.File.shopclass.xml");
 				FileStream fs = File.Create(url);
 				StreamWriter sw = new StreamWriter(fs,Encoding.GetEncoding("gb2312"));
@@ -53,11 +53,11 @@ namespace AjaxTreeView
 				sw.Close();
 				fs.Close();
 			}
-			if(!Directory.Exists(girl_xslts))
+			if(!Directory.Exists(xslt_dir))
 			{
-				Directory.CreateDirectory(girl_xslts);
+				Directory.CreateDirectory(xslt_dir);
 				Stream s = asm.GetManifestResourceStream("AjaxTreeView.res.File.shopclass.xsl");
-				FileStream fs = File.Create(girl_xsl);
+				FileStream fs = File.Create(xsl_path);
 				StreamWriter sw = new StreamWriter(fs,Encoding.GetEncoding("gb2312"));
 				StreamReader sr = new StreamReader(s,Encoding.GetEncoding("gb2312"));
 				sw.Write(sr.ReadToEnd());
@@ -67,7 +67,7 @@ namespace AjaxTreeView
 			}
 			if(!File.Exists(url1))
 			{
-				Directory.CreateDirectory(girl_xslts);
+				Directory.CreateDirectory(xslt_dir);
 				Stream s = asm.GetManifestResourceStream("AjaxTreeView.res.File.shopclass1.xsl");
 				FileStream fs = File.Create(url1);
 				StreamWriter sw = new StreamWriter(fs,Encoding.GetEncoding("gb2312"));
