@@ -19,7 +19,7 @@ namespace AjaxTreeView
             if (opt!=null)
             {
               
-                switch (string.IsInterned(opt))
+                switch (opt)
                 {
                     case "editnode":
                         EditRootNode();

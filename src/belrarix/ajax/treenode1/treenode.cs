@@ -334,7 +334,7 @@ namespace belrarix.ajax.treenode1
             {
                 var cxnr = xn.ChildNodes;
                 foreach (XmlNode cxn in cxnr) //深度查询
-                    while (seach_node(cxn, cxnr[cxnr.Count - 1], node, ref count)) return true;
+                    if (seach_node(cxn, cxnr[cxnr.Count - 1], node, ref count)) return true;
             }
             return t;
         }
