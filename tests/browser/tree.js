@@ -1,4 +1,4 @@
-// Job 7 in the browser: on the admin page, a toggle loads a branch and folds it again, a title lights up
+// In the browser: on the admin page, a toggle loads a branch and folds it again, a title lights up
 // on hover, and a title opens the edit page, whose update reloads the tree frame (reflushmenu()).
 const assert = require('assert');
 const fs = require('fs');
